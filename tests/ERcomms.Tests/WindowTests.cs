@@ -105,6 +105,7 @@ public class WindowTests : IDisposable
 
     [Theory]
     [InlineData("rdoEthernet", "127.0.0.1", "1")]
+    [InlineData("rdoSerial", "/dev/ttyERcomms", "9600")]
     public void LogsALinkThatDoesNotOpen(string strLink, string strAddress, string strPort)
     {
         Find<RadioButton>(strLink).Checked = true;
