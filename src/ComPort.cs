@@ -77,7 +77,7 @@ namespace ERcomms
 
         public byte ReceiveSerialData(byte[] RX_BUFFER, ref int intBufferLength, int intTimeOut)
         {
-            byte bytRet = 21;
+            byte bytRet = Constants.NAK;
             int i = 0, k=0;
 
             do
@@ -91,16 +91,16 @@ namespace ERcomms
                 }
 
                 if (k > 1)
-                    if (RX_BUFFER[k - 2] == 16 && RX_BUFFER[k - 1] == 21)
+                    if (RX_BUFFER[k - 2] == Constants.DLE && RX_BUFFER[k - 1] == Constants.NAK)
                     {
-                        bytRet = 21;
+                        bytRet = Constants.NAK;
                         break;
                     }
                 if (k > 2)
-                    if (RX_BUFFER[k - 3] == 16 && RX_BUFFER[k - 2] == 3)
+                    if (RX_BUFFER[k - 3] == Constants.DLE && RX_BUFFER[k - 2] == Constants.ETX)
                     {
                         intBufferLength = k;
-                        bytRet = 6;
+                        bytRet = Constants.ACK;
                         break;
                     }
                 delay(1000);
@@ -108,13 +108,13 @@ namespace ERcomms
             } while (i <= intTimeOut);
 
             if (i > intTimeOut)
-                bytRet = 53;
+                bytRet = Constants.TIMEOUT_NAK;
             return bytRet;
         }
 
         public byte WaitReceiveACK(int intTimeOut)
         {
-            byte bytRet = 21;
+            byte bytRet = Constants.NAK;
             int i = 0, k = 0;
             byte[] SER_BUFFER = new byte[4095];
 
@@ -129,19 +129,19 @@ namespace ERcomms
                 }
                 if (k > 1)
                 {
-                    if (SER_BUFFER[k - 2] == 16 && SER_BUFFER[k - 1] == 21)
+                    if (SER_BUFFER[k - 2] == Constants.DLE && SER_BUFFER[k - 1] == Constants.NAK)
                     {
-                        bytRet = 21;
+                        bytRet = Constants.NAK;
                         break;
                     }
-                    if (SER_BUFFER[k - 2] == 16 && SER_BUFFER[k - 1] == 6)
+                    if (SER_BUFFER[k - 2] == Constants.DLE && SER_BUFFER[k - 1] == Constants.ACK)
                     {
-                        bytRet = 6;
+                        bytRet = Constants.ACK;
                         break;
                     }
-                    if (SER_BUFFER[0] == 16 && SER_BUFFER[1] == 6)
+                    if (SER_BUFFER[0] == Constants.DLE && SER_BUFFER[1] == Constants.ACK)
                     {
-                        bytRet = 6;
+                        bytRet = Constants.ACK;
                         break;
                     }
                 }
@@ -150,20 +150,20 @@ namespace ERcomms
             } while (i <= intTimeOut);
 
             if (i > intTimeOut)
-                bytRet = 21;
+                bytRet = Constants.NAK;
 
             return bytRet;
         }
 
         public void SendACK()
         {
-            byte[] AckData = new byte[2] { 0x10, 0x06 };
+            byte[] AckData = new byte[2] { Constants.DLE, Constants.ACK };
             SendSerialData(AckData, 2);
         }
 
         public void SendNAK()
         {
-            byte[] NakData = new byte[] { 0x10, 0x15 };
+            byte[] NakData = new byte[] { Constants.DLE, Constants.NAK };
             SendSerialData(NakData, 2);
         }
 

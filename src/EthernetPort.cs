@@ -43,7 +43,7 @@ namespace ERcomms
         {
             frmERcomms fmr = new frmERcomms();
             int intReceiveLength = 0;
-            byte bytRet = 21;
+            byte bytRet = Constants.NAK;
             int i = 0, k = 0;
             do
             {
@@ -54,16 +54,16 @@ namespace ERcomms
                     k += intReceiveLength;
                 }
                 if (k > 1)
-                    if (RX_BUFFER[k - 2] == 16 && RX_BUFFER[k - 1] == 21)
+                    if (RX_BUFFER[k - 2] == Constants.DLE && RX_BUFFER[k - 1] == Constants.NAK)
                     {
-                        bytRet = 21;
+                        bytRet = Constants.NAK;
                         break;
                     }
                 if (k > 2)
-                    if (RX_BUFFER[k - 3] == 16 && RX_BUFFER[k - 2] == 3)
+                    if (RX_BUFFER[k - 3] == Constants.DLE && RX_BUFFER[k - 2] == Constants.ETX)
                     {
                         intBufferLength = k;
-                        bytRet = 6;
+                        bytRet = Constants.ACK;
                         break;
                     }
                 fmr.txtLog.AppendText("EthernetPort intReceiveLength " + k.ToString() + "\n");
@@ -72,14 +72,14 @@ namespace ERcomms
             } while (i <= intTimeOut);
 
             if (i > intTimeOut)
-                bytRet = 21;
+                bytRet = Constants.NAK;
             return bytRet;
         }
 
         public byte WaitReceiveACK(int intTimeOut)
         {
             int i=0, intReceiveLength=0;
-            byte bytRet = 21;
+            byte bytRet = Constants.NAK;
             int intBufferLength = 0;
             int k = 0;
             byte[] SER_BUFFER = new byte[4096];
@@ -95,19 +95,19 @@ namespace ERcomms
                 }
                 if (k > 1)
                 {
-                    if (SER_BUFFER[k - 2] == 16 && SER_BUFFER[k - 1] == 21)
+                    if (SER_BUFFER[k - 2] == Constants.DLE && SER_BUFFER[k - 1] == Constants.NAK)
                     {
-                        bytRet = 21;
+                        bytRet = Constants.NAK;
                         break;
                     }
-                    if (SER_BUFFER[k - 2] == 16 && SER_BUFFER[k - 1] == 6)
+                    if (SER_BUFFER[k - 2] == Constants.DLE && SER_BUFFER[k - 1] == Constants.ACK)
                     {
-                        bytRet = 6;
+                        bytRet = Constants.ACK;
                         break;
                     }
-                    if (SER_BUFFER[0] == 16 && SER_BUFFER[1] == 6)
+                    if (SER_BUFFER[0] == Constants.DLE && SER_BUFFER[1] == Constants.ACK)
                     {
-                        bytRet = 6;
+                        bytRet = Constants.ACK;
                         break;
                     }
                 }
@@ -116,7 +116,7 @@ namespace ERcomms
             } while (i <= intTimeOut);
 
             if (i > intTimeOut)
-                bytRet = 21;
+                bytRet = Constants.NAK;
             
             return bytRet;
         }
@@ -141,7 +141,7 @@ namespace ERcomms
                 {
                     if (SER_BUFFER[0] == 0x0F && SER_BUFFER[1] == 0x00 && SER_BUFFER[2] == 0x07)
                     {
-                        bytRet = 0x16;                    
+                        bytRet = Constants.AUTH_ACK;                    
                     }
                     break;
                 }
@@ -153,13 +153,13 @@ namespace ERcomms
 
         public void SendACK()
         {
-            byte[] AckData = new byte[2] { 0x10, 0x06 };
+            byte[] AckData = new byte[2] { Constants.DLE, Constants.ACK };
             SendSerialData(AckData, 2);
         }
 
         public void SendNAK()
         {
-            byte[] NakData = new byte[] { 0x10, 0x15 };
+            byte[] NakData = new byte[] { Constants.DLE, Constants.NAK };
             SendSerialData(NakData, 2);
         }
 
