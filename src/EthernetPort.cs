@@ -41,7 +41,7 @@ namespace ERcomms
 
         public byte ReceiveSerialData(byte[] RX_BUFFER, ref int intBufferLength, int intTimeOut)
         {
-            frmERcomms fmr = new frmERcomms();
+            frmERcomms frm = new frmERcomms();
             int intReceiveLength = 0;
             byte bytRet = Constants.NAK;
             int i = 0, k = 0;
@@ -66,7 +66,7 @@ namespace ERcomms
                         bytRet = Constants.ACK;
                         break;
                     }
-                fmr.txtLog.AppendText("EthernetPort intReceiveLength " + k.ToString() + "\n");
+                frm.txtLog.AppendText("EthernetPort intReceiveLength " + k.ToString() + "\n");
                 delay(1000);
                 i++;
             } while (i <= intTimeOut);
